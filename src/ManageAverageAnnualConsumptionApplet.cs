@@ -143,10 +143,9 @@ namespace Welririx.Billing
 				aacSetup.CalculationMode = (bool)GetControlValue(m_LAST12MONTHSRadioButton) ? AACCalculationModeType.Moving12MonthAvg
 					: AACCalculationModeType.LastCalendarYearAvg;
 
-				// Any key above 1 is taken to be an existing record and is updated; a key of 0 or
-				// 1 falls through to Add, so a record stored with key 1 is added again instead of
-				// updated.
-				if (aacSetup.AvgAnnualConsumptionSetupKey > 1)
+				// Any key above 0 is taken to be an existing record and is updated; an unset key
+				// of 0 falls through to Add.
+				if (aacSetup.AvgAnnualConsumptionSetupKey > 0)
 				{
 					result += aacSetup.Update();
 					if (result.IsSuccess)
