@@ -7,7 +7,7 @@
 <w:Label id="lblConsumptionFor" runat="server" Text="Average annual consumption for:" />
 <w:RadioButton id="rbLast12Months" runat="server" GroupName="CalculationMode" Text="Last 12 months" />
 <w:RadioButton id="rbLastCalendarYear" runat="server" GroupName="CalculationMode" Text="Last calendar year" />
-Discount percentage: <w:EditBox id="ebDiscountPercentage" runat="server" />
+<br />Discount percentage: <w:EditBox id="ebDiscountPercentage" runat="server" />
 </w:GroupArea>
 <w:NavigationBar id="nbAverageAnnualConsumption" runat="server">
 <w:Button id="btnAverageAnnualConsumptionSave" runat="server" Text="Save" />
